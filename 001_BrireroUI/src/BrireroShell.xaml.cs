@@ -13,8 +13,8 @@ namespace Brirero.UI
     public partial class BrireroShell : UserControl
     {
         /// <summary>
-        /// Holds only the latest dialog; a second ShowDialogAsync replaces it and the earlier task
-        /// never completes.
+        /// Holds only the latest dialog; a second ShowDialogAsync completes the earlier task as a
+        /// cancel before replacing it.
         /// </summary>
         private TaskCompletionSource<bool>? _dialogTcs;
 
@@ -49,20 +49,20 @@ namespace Brirero.UI
                 new PropertyMetadata(false));
 
         /// <summary>
-        /// Set on Loaded and never cleared, so after several shells load it names the last one,
-        /// even once unloaded.
+        /// Set on Loaded and cleared on Unloaded, so after several shells load it names the last
+        /// one, or none once that one unloads.
         /// </summary>
         internal static BrireroShell? Active { get; private set; }
 
         public BrireroShell()
         {
             InitializeComponent();
-            // Subscribed in the constructor but removed on Unloaded; a shell unloaded and loaded
-            // again stops receiving language changes.
-            BrireroLocalization.LanguageChanged += OnLanguageChanged;
             Loaded += (_, _) =>
             {
                 Active = this;
+                // Subscribed on Loaded and removed on Unloaded, so a shell loaded again keeps
+                // receiving language changes.
+                BrireroLocalization.LanguageChanged += OnLanguageChanged;
                 // Selecting the first main item here shows its page as soon as the shell appears.
                 if (MainNav.Items.Count > 0)
                     MainNav.SelectedIndex = 0;
@@ -71,7 +71,11 @@ namespace Brirero.UI
                 RefreshNavLabels();
                 UpdateLangButtons();
             };
-            Unloaded += (_, _) => BrireroLocalization.LanguageChanged -= OnLanguageChanged;
+            Unloaded += (_, _) =>
+            {
+                BrireroLocalization.LanguageChanged -= OnLanguageChanged;
+                if (Active == this) Active = null;
+            };
         }
 
         public Task<bool> ShowDialogAsync(string title, string message,
@@ -90,7 +94,9 @@ namespace Brirero.UI
                 DialogCancel.Content = cancelText;
             }
             DialogHost.Visibility = Visibility.Visible;
-            // The task is created after the host is shown; it completes only through CloseDialog.
+            // The task is created after the host is shown; it completes through CloseDialog, or as
+            // a cancel when a later dialog replaces it.
+            _dialogTcs?.TrySetResult(false);
             _dialogTcs = new TaskCompletionSource<bool>();
             return _dialogTcs.Task;
         }
