@@ -33,7 +33,7 @@ public sealed class ThemeDictionaryTests
         var light = KeysOf("Light.xaml");
 
         Assert.Superset(new HashSet<string> { "BrireroAccentBrush", "BrireroFontUi", "BrireroFontBody", "BrireroToastCard", "BrireroTextPrimaryBrush", "BrireroSurfaceBrush", "BrireroTextMutedBrush" }, used);
-        Assert.Empty(used.Where(key => !dark.Contains(key)));
-        Assert.Empty(used.Where(key => key.EndsWith("Brush") && !light.Contains(key)));
+        Assert.Subset(dark, used);
+        Assert.Subset(light, used.Where(key => key.EndsWith("Brush")).ToHashSet());
     }
 }
