@@ -45,7 +45,8 @@ public sealed class ZipService
             var fileName = _fileNameService.BuildZipFileName(prefix, item.FolderName, DateOnly.FromDateTime(DateTime.Today));
             outputPath = _fileNameService.EnsureUniquePath(outputDirectory, fileName);
             progress?.Report(new ZipTaskProgress("Scanning", 0, $"Scanning {item.FolderName}...", outputPath));
-            var files = EnumerateIncludedFiles(item.FolderPath, cancellationToken).ToArray();
+            var skippedFolders = new List<string>();
+            var files = EnumerateIncludedFiles(item.FolderPath, skippedFolders, cancellationToken).ToArray();
             var total = files.Length;
             progress?.Report(new ZipTaskProgress("Compressing", 0, $"Compressing {item.FolderName} ({total} files)...", outputPath));
 
@@ -68,8 +69,9 @@ public sealed class ZipService
                     progress?.Report(new ZipTaskProgress("Compressing", itemProgress, $"Added {index + 1}/{total}: {relativePath}", outputPath));
                 }
 
-                progress?.Report(new ZipTaskProgress("Done", 100, $"Done: {item.FolderName}", outputPath));
-                return new ZipTaskResult(item.FolderPath, item.FolderName, "Done", outputPath, startedAt, DateTimeOffset.Now, null);
+                var warning = skippedFolders.Count == 0 ? null : $"Skipped unreadable folders: {string.Join(", ", skippedFolders)}";
+                progress?.Report(new ZipTaskProgress("Done", 100, warning is null ? $"Done: {item.FolderName}" : $"Done: {item.FolderName} - {warning}", outputPath));
+                return new ZipTaskResult(item.FolderPath, item.FolderName, "Done", outputPath, startedAt, DateTimeOffset.Now, warning);
             }
         }
         catch (OperationCanceledException)
@@ -86,7 +88,7 @@ public sealed class ZipService
         }
     }
 
-    private static IEnumerable<string> EnumerateIncludedFiles(string rootPath, CancellationToken cancellationToken)
+    private static IEnumerable<string> EnumerateIncludedFiles(string rootPath, List<string> skippedFolders, CancellationToken cancellationToken)
     {
         var pending = new Stack<string>();
         pending.Push(rootPath);
@@ -109,10 +111,12 @@ public sealed class ZipService
             }
             catch (UnauthorizedAccessException)
             {
+                skippedFolders.Add(directory);
                 continue;
             }
             catch (IOException)
             {
+                skippedFolders.Add(directory);
                 continue;
             }
 
