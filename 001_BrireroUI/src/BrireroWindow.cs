@@ -54,7 +54,7 @@ public class BrireroWindow : Window
         // later.
         if (hwnd == IntPtr.Zero) return;
 
-        bool isLight = BrireroTheme.Current == Brirero.UI.AppTheme.Light;
+        bool isLight = BrireroTheme.Current == AppTheme.Light;
 
         try
         {
@@ -71,12 +71,12 @@ public class BrireroWindow : Window
         DwmSetWindowAttribute(hwnd, DWMWA_USE_IMMERSIVE_DARK_MODE, ref darkMode, sizeof(int));
 
         // Caption bar background
-        int caption = isLight ? unchecked((int)0x00F5F4F4) : unchecked((int)0x00181818);
+        int caption = isLight ? 0x00F5F4F4 : 0x00181818;
         // DWM reads colours as 0x00BBGGRR, blue in the low-order byte.
         DwmSetWindowAttribute(hwnd, DWMWA_CAPTION_COLOR, ref caption, sizeof(int));
 
         // Caption text (BGR)
-        int text = isLight ? unchecked((int)0x001A1A1A) : unchecked((int)0x00F5F5F5);
+        int text = isLight ? 0x001A1A1A : 0x00F5F5F5;
         DwmSetWindowAttribute(hwnd, DWMWA_TEXT_COLOR, ref text, sizeof(int));
     }
 }
