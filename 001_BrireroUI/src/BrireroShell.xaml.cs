@@ -249,7 +249,7 @@ namespace Brirero.UI
             var icon = new TextBlock
             {
                 Text = iconGlyph,
-                FontFamily = new System.Windows.Media.FontFamily("Segoe Fluent Icons"),
+                FontFamily = new FontFamily("Segoe Fluent Icons"),
                 FontSize = 16,
                 Foreground = iconBrush,
                 VerticalAlignment = VerticalAlignment.Center,
@@ -260,7 +260,7 @@ namespace Brirero.UI
                 Text = message,
                 TextWrapping = TextWrapping.Wrap,
                 VerticalAlignment = VerticalAlignment.Center,
-                FontFamily = (System.Windows.Media.FontFamily)FindResource("BrireroFontUi"),
+                FontFamily = (FontFamily)FindResource("BrireroFontUi"),
                 FontSize = (double)FindResource("BrireroFontBody")
             };
             // A resource reference, so the text colour follows later theme switches while the
@@ -273,7 +273,7 @@ namespace Brirero.UI
 
             var card = new Border
             {
-                Style = (System.Windows.Style)FindResource("BrireroToastCard"),
+                Style = (Style)FindResource("BrireroToastCard"),
                 Child = content,
                 Opacity = 0
             };
