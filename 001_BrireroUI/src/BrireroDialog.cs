@@ -8,7 +8,7 @@ public static class BrireroDialog
     /// Routes to the most recently loaded shell, so with no loaded shell the result is false.
     /// </summary>
     public static Task<bool> ShowAsync(string title, string message,
-        string confirmText = "OK", string cancelText = "Cancelar")
+        string confirmText = "OK", string? cancelText = "Cancelar")
     {
         var shell = BrireroShell.Active;
         if (shell is null) return Task.FromResult(false);

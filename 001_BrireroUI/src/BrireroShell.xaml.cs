@@ -79,7 +79,7 @@ namespace Brirero.UI
         }
 
         public Task<bool> ShowDialogAsync(string title, string message,
-            string confirmText = "OK", string cancelText = "Cancelar")
+            string confirmText = "OK", string? cancelText = "Cancelar")
         {
             DialogTitle.Text = title;
             DialogMessage.Text = message;
